@@ -98,6 +98,7 @@ public class WitchAI : MonoBehaviour
     IEnumerator Countdown()
     {
         yield return new WaitForSeconds(3f);
+        spawnCoroutine = null;
         StartCoroutine(SpawnMinionsCountdown());
     }
     IEnumerator SpawnMinionsCountdown()
