@@ -49,13 +49,15 @@ public class JobTests
     }
 
     [Fact]
-    public void WitchSummonsTwoGoblinsBelowDepth25()
+    public void WitchSummonsTwoGoblinsBelowDepth25AndAgainAfterIdling()
     {
         Room.Build(24, false, "witch");
         Engine.Run(15);
         GameObject[] goblins = Named("Goblin(Clone)");
         Assert.Equal(2, goblins.Length);
         Assert.All(goblins, g => Assert.Equal(10, g.GetComponent<EnemyHealth>().coinDropCount));
+        Engine.Run(13);
+        Assert.Equal(4, Named("Goblin(Clone)").Length);
     }
 
     [Fact]
