@@ -28,10 +28,11 @@ namespace UnityEngine
         internal void Advance()
         {
             time += Time.deltaTime;
-            if (clip.message != null && !fired && time >= clip.at)
+            var (_, message, at) = clip;
+            if (message != null && !fired && time >= at)
             {
                 fired = true;
-                gameObject.Send(clip.message);
+                gameObject.Send(message);
             }
         }
     }

@@ -36,10 +36,15 @@ namespace UnityEngine
             foreach (Object copy in copies.Values)
                 for (var type = copy.GetType(); type != null; type = type.BaseType)
                     foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (f.GetValue(copy) is Object value && copies.TryGetValue(value, out Object mapped))
-                            f.SetValue(copy, mapped);
-                        else if (f.GetValue(copy) is List<Component> list)
-                            f.SetValue(copy, list.ConvertAll(c => (Component)copies[c]));
+                        switch (f.GetValue(copy))
+                        {
+                            case Object value when copies.TryGetValue(value, out Object mapped):
+                                f.SetValue(copy, mapped);
+                                break;
+                            case List<Component> list:
+                                f.SetValue(copy, list.ConvertAll(c => (Component)copies[c]));
+                                break;
+                        }
             var clone = (GameObject)copies[original];
             clone.name += "(Clone)";
             clone.active = true;

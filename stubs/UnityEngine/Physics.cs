@@ -76,9 +76,10 @@ namespace UnityEngine
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
             var colliders = OnLayers(layerMask).ToList();
+            Vector2 step = direction.normalized;
             for (float s = 0; s <= distance; s += 0.01f)
             {
-                Vector2 point = origin + direction.normalized * s;
+                Vector2 point = origin + step * s;
                 Collider2D hit = colliders.FirstOrDefault(c => c.Overlaps(point, Vector2.zero, 0));
                 if (hit != null)
                     return new RaycastHit2D { collider = hit, point = point };
@@ -93,12 +94,12 @@ namespace UnityEngine
         internal static void Simulate()
         {
             var colliders = Engine.Components<Collider2D>();
+            var walls = colliders.Where(c => c.solid && c.GetComponent<Rigidbody2D>() == null).ToList();
             foreach (Rigidbody2D body in Engine.Components<Rigidbody2D>())
             {
                 Vector2 to = body.target ?? body.position + body.linearVelocity * Time.fixedDeltaTime;
                 body.target = null;
-                bool blocked = body.gameObject.components.OfType<Collider2D>().Any(own => own.solid && colliders.Any(c =>
-                    c.solid && c.gameObject != body.gameObject && c.GetComponent<Rigidbody2D>() == null && c.Overlaps(to, own.half, own.round)));
+                bool blocked = body.gameObject.components.OfType<Collider2D>().Any(own => own.solid && walls.Any(c => c.Overlaps(to, own.half, own.round)));
                 if (!blocked)
                     body.transform.position = new Vector3(to.x, to.y, body.transform.position.z);
             }
@@ -108,10 +109,14 @@ namespace UnityEngine
                 {
                     Collider2D a = colliders[i], b = colliders[j];
                     if (!Live(a) || !Live(b) || a.gameObject == b.gameObject || !(a.isTrigger || b.isTrigger)
-                        || !a.Overlaps(b.transform.position, b.half, b.round) || !touching.Add((a, b)) || contacts.Contains((a, b)))
+                        || !a.Overlaps(b.transform.position, b.half, b.round))
                         continue;
-                    a.gameObject.Send("OnTriggerEnter2D", b);
-                    b.gameObject.Send("OnTriggerEnter2D", a);
+                    touching.Add((a, b));
+                    if (!contacts.Contains((a, b)))
+                    {
+                        a.gameObject.Send("OnTriggerEnter2D", b);
+                        b.gameObject.Send("OnTriggerEnter2D", a);
+                    }
                 }
             contacts = touching;
         }
