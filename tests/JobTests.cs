@@ -82,6 +82,17 @@ public class JobTests
     }
 
     [Fact]
+    public void WitchStandsStillWhileIdlingAfterFleeing()
+    {
+        GameObject cyrus = Room.Build(1, false, "witch");
+        cyrus.transform.position = new Vector2(1, -3);
+        Engine.Run(13.3f);
+        Vector2 idle = Enemy().transform.position;
+        Engine.Run(1);
+        Assert.Equal(idle, (Vector2)Enemy().transform.position);
+    }
+
+    [Fact]
     public void SkeletonLungeStopsShortOfAWall()
     {
         GameObject cyrus = Room.Build(1, false, "skeleton");

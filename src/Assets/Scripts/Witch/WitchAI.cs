@@ -99,6 +99,7 @@ public class WitchAI : MonoBehaviour
     {
         yield return new WaitForSeconds(3f);
         spawnCoroutine = null;
+        rb.linearVelocity = Vector2.zero;
         StartCoroutine(SpawnMinionsCountdown());
     }
     IEnumerator SpawnMinionsCountdown()
