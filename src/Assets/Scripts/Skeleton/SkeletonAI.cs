@@ -111,8 +111,7 @@ public class SkeletonAI : MonoBehaviour
 
         if (hit.collider != null)
         {
-            Vector2 hitPoint = hit.point;
-            end = hitPoint - direction;
+            end = hit.point - direction;
         }
         else
         {

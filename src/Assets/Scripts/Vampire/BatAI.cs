@@ -76,8 +76,7 @@ public class BatAI : MonoBehaviour
         float wantedLength = Mathf.Max(0f, distance - 0.75f);
         Vector3 dirNormalized = direction.normalized;
 
-        Vector3 s = linePrefab.transform.localScale;
-        linePrefab.transform.localScale = new Vector3(wantedLength, 1, s.z);
+        linePrefab.transform.localScale = new Vector3(wantedLength, 1, linePrefab.transform.localScale.z);
 
         Vector3 end = from + dirNormalized * wantedLength;
 
