@@ -87,8 +87,8 @@ public class SludgeAI : MonoBehaviour
         }
         spawnSpit = false;
 
-        GameObject spitPrefab = Instantiate(spit, rb.position, Quaternion.identity);
-        spitPrefab.GetComponent<SludgeSpitDamage>().SetCreator(gameObject);
+        GameObject spitInstance = Instantiate(spit, rb.position, Quaternion.identity);
+        spitInstance.GetComponent<SludgeSpitDamage>().SetCreator(gameObject);
         MusicManager.PlaySFX(spitSound, 0.9f, 1.1f);
         while (animator.GetCurrentAnimatorStateInfo(0).IsName("SlimeSpit") && animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f)
         {

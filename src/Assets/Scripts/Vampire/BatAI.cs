@@ -5,8 +5,8 @@ public class BatAI : MonoBehaviour
 {
     [SerializeField] private GameObject warning;
     [SerializeField] private GameObject line;
-    GameObject warningPrefab;
-    GameObject linePrefab;
+    GameObject warningInstance;
+    GameObject lineInstance;
 
     [SerializeField] private BatDamage batDamage;
     [SerializeField] private SpriteRenderer spriteRenderer;
@@ -24,8 +24,8 @@ public class BatAI : MonoBehaviour
         player = GameObject.Find("Cyrus");
         startPosition = new Vector2(transform.position.x, transform.position.y);
         targetPosition = new Vector2(player.transform.position.x, player.transform.position.y);
-        warningPrefab = Instantiate(warning, targetPosition, Quaternion.identity);
-        linePrefab = Instantiate(line);
+        warningInstance = Instantiate(warning, targetPosition, Quaternion.identity);
+        lineInstance = Instantiate(line);
 
     }
     public void Initialize(GameObject vampireParent)
@@ -38,7 +38,7 @@ public class BatAI : MonoBehaviour
         if (!initialized) return;
         if (vampire == null)
         {
-            Destroy(warningPrefab);
+            Destroy(warningInstance);
             Destroy(gameObject);
         }
 
@@ -50,8 +50,8 @@ public class BatAI : MonoBehaviour
 
             if (Vector3.Distance(transform.position, targetPosition) < 0.1f)
             {
-                Destroy(warningPrefab);
-                Destroy(linePrefab);
+                Destroy(warningInstance);
+                Destroy(lineInstance);
                 returning = true;
             }
         }
@@ -69,20 +69,20 @@ public class BatAI : MonoBehaviour
     }
     private void UpdateWarningLine(Vector3 from, Vector3 to)
     {
-        if (linePrefab == null) return;
+        if (lineInstance == null) return;
 
         Vector3 direction = to - from;
         float distance = direction.magnitude;
         float wantedLength = Mathf.Max(0f, distance - 0.75f);
         Vector3 dirNormalized = direction.normalized;
 
-        linePrefab.transform.localScale = new Vector3(wantedLength, 1, linePrefab.transform.localScale.z);
+        lineInstance.transform.localScale = new Vector3(wantedLength, 1, lineInstance.transform.localScale.z);
 
         Vector3 end = from + dirNormalized * wantedLength;
 
         Vector3 mid = (from + end) * 0.5f;
         float angle = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
-        linePrefab.transform.SetPositionAndRotation(mid, Quaternion.Euler(0f, 0f, angle));
+        lineInstance.transform.SetPositionAndRotation(mid, Quaternion.Euler(0f, 0f, angle));
     }
     public IEnumerator SpawnChill()
     {

@@ -103,8 +103,8 @@ public class VampireAI : MonoBehaviour
         healthBar.SetActive(false);
         boxCollider2D.enabled = false;
 
-        GameObject batPrefab = Instantiate(bat, transform.position, Quaternion.identity);
-        BatAI batAI = batPrefab.GetComponent<BatAI>();
+        GameObject batInstance = Instantiate(bat, transform.position, Quaternion.identity);
+        BatAI batAI = batInstance.GetComponent<BatAI>();
 
         batAI.Initialize(gameObject);
         MusicManager.PlaySFX(batSound, 0.8f, 1.2f);
@@ -113,7 +113,7 @@ public class VampireAI : MonoBehaviour
             batAI.moveSpeed = batAI.moveSpeed * 0.6f;
             StartCoroutine(batAI.SpawnChill());
         }
-        while (batPrefab != null)
+        while (batInstance != null)
         {
             yield return null;
         }
